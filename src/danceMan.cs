@@ -267,7 +267,7 @@ public class danceMan : MonoBehaviour {
 		}
 		}
 		if (countDown == true) {
-			restartTimer-= 1*Time.deltaTime;
+			restartTimer-= 1*Time.unscaledDeltaTime;
 			menuTimer-= 1*Time.deltaTime;
 			// Only restartTimer ends the window; menuTimer is reset alongside it.
 			if(restartTimer<0){
@@ -360,6 +360,7 @@ public class danceMan : MonoBehaviour {
 			if (Input.touchCount > 0) {
 			if(menu == false){
 					Touch[] myTouches = Input.touches;
+					lForce = rForce = Vector2.zero;
 				
 					for(int i = 0; i < myTouches.Length; i++)
 					{
