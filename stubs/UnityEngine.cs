@@ -158,7 +158,7 @@ namespace UnityEngine {
 		public static bool Raycast(Ray ray, out RaycastHit hit) {
 			hit = new RaycastHit {
 				collider = Engine.all.Where(g => g.activeInHierarchy).SelectMany(g => g.comps.OfType<Collider>())
-					.Where(c => c.Enter(ray) != null).OrderBy(c => c.Enter(ray)).FirstOrDefault()
+					.Select(c => (c, at: c.Enter(ray))).Where(h => h.at != null).OrderBy(h => h.at).FirstOrDefault().c
 			};
 			return hit.collider;
 		}
