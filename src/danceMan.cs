@@ -219,6 +219,16 @@ public class danceMan : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
+		if (Input.GetMouseButtonDown(0)){
+			Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
+			RaycastHit hit;
+			Physics.Raycast(ray, out hit);
+			// A tap on a collider tagged "Menu" opens the menu.
+			if (hit.collider && hit.collider.tag == "Menu")
+			{
+				menu =true;
+			}
+		}
 		// The menu pauses the game through Time.timeScale, so leaving it must restore 1.
 		if (menu == false) {
 			if(Time.timeScale ==0){
@@ -231,6 +241,8 @@ public class danceMan : MonoBehaviour {
 						}
 						if (Input.GetKeyDown (KeyCode.Escape) || Input.GetKeyDown(KeyCode.Menu)) {
 								menu = false;
+				// Leaving before a colour is picked gives back the 500 paid for the picker.
+				if(mColor) Worth += 500;
 				mColor = false;
 						}
 				}
@@ -289,17 +301,6 @@ public class danceMan : MonoBehaviour {
 
 	}
 	void FixedUpdate(){
-
-		if (Input.GetMouseButtonDown(0)){
-			Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
-			RaycastHit hit;
-			Physics.Raycast(ray, out hit);
-			// A tap on a collider tagged "Menu" opens the menu.
-			if (hit.collider && hit.collider.tag == "Menu")
-			{
-				menu =true;
-			}
-		}
 	
 
 		if(showingAd == true){

@@ -32,6 +32,12 @@ public class kickFace : MonoBehaviour {
 			Vector3 theCo = coll.relativeVelocity; 
 			if(theCo.magnitude > 5)
 			{
+				// A rival destroyed by the last switch is looked up again before the hit counts.
+				if(!enemy)
+				{
+					spine = GameObject.FindGameObjectWithTag("eSpine");
+					enemy = spine.transform.FindChild("chest").FindChild("neck").gameObject;
+				}
 				// Damage and cash earned both equal the impact speed cut to an int, e.g. a 12.7
 				// hit takes 12 health and adds 12 Worth.
 				enemy.GetComponent<danceOther>().eHealth -= (int)coll.relativeVelocity.magnitude;

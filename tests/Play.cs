@@ -105,6 +105,9 @@ public class Play {
 		Assert.Contains("gui [Show Me A Free Game!]", s[4]);
 		Assert.Contains("ads: interstitial shown", s[5]);
 		Assert.DoesNotContain("gui ", s[5]);
+		s = Run(Dance + "hit 600; frames 20; tap 650 365; frames 1; show; key Escape; frames 15;" + MenuOpen + "frames 13; click Change Color $500; frames 1; key Escape; frames 110; show");
+		Assert.Contains("gui [Change Color $500]", s[0]);
+		Assert.EndsWith("text $610", Obj(s[1], "money"));
 	}
 
 	[Fact]
