@@ -262,17 +262,18 @@ namespace UnityEngine {
 		public static int Range(int min, int max) => random.Next(min, max);
 	}
 
-	/// <summary>The save: key=value lines in the file that PLAYERPREFS names, else playerprefs.txt here.</summary>
+	/// <summary>The save: key=value lines in the file that PLAYERPREFS names, else playerprefs.txt here, read once
+	/// and written on each change.</summary>
 	public static class PlayerPrefs {
 		internal static string path => Environment.GetEnvironmentVariable("PLAYERPREFS") ?? "playerprefs.txt";
-		internal static Dictionary<string, int> Load() => File.Exists(path)
+		static Dictionary<string, int> prefs;
+		internal static Dictionary<string, int> Load() => prefs ??= File.Exists(path)
 			? File.ReadAllLines(path).Select(l => l.Split('=')).ToDictionary(p => p[0], p => int.Parse(p[1]))
 			: new Dictionary<string, int>();
 		public static int GetInt(string key, int defaultValue = 0) => Load().TryGetValue(key, out var v) ? v : defaultValue;
 		public static bool HasKey(string key) => Load().ContainsKey(key);
 		public static void SetInt(string key, int value) {
-			var prefs = Load();
-			prefs[key] = value;
+			Load()[key] = value;
 			File.WriteAllLines(path, prefs.Select(p => p.Key + "=" + p.Value));
 		}
 	}
