@@ -9,7 +9,7 @@ public class danceMan : MonoBehaviour {
 
 	GameObject ShinL;
 	GameObject ShinR;
-	float startHieght;
+	float startHeight;
 	Vector2 lForce = Vector2.zero;
 	Vector2 rForce = Vector2.zero;
 	float restartTimer =.2f;
@@ -28,7 +28,7 @@ public class danceMan : MonoBehaviour {
 
 	public bool vibrate= false;
 	bool showingAd = false;
-	bool promt =false;
+	bool prompt =false;
 
 	GameObject fadeBlack;
 
@@ -60,7 +60,7 @@ public class danceMan : MonoBehaviour {
 		ShinL = GameObject.FindGameObjectWithTag ("ShinL");
 		ShinR = GameObject.FindGameObjectWithTag ("ShinR");
 
-		startHieght = transform.position.y;
+		startHeight = transform.position.y;
 
 
 		started = true;
@@ -117,12 +117,12 @@ public class danceMan : MonoBehaviour {
 
 		// Shown once the ad has been up past pTimer; dismissing clears the black fade and rearms
 		// the 3 second wait.
-		if (promt) {
+		if (prompt) {
 						if (GUI.Button (new Rect (Screen.width * .2f, Screen.height * .3f, Screen.width * .6f, Screen.height * .3f), "No Ad")) {
 				fadeBlack.GetComponent<MeshRenderer> ().materials [0].color = Color.clear;
 								showingAd = false;
 				pTimer = 3;
-				promt = false;
+				prompt = false;
 						}
 		}
 		if (showingAd == true) {
@@ -307,7 +307,7 @@ public class danceMan : MonoBehaviour {
 			pTimer -= 1*Time.deltaTime;
 
 			if(pTimer< 0){
-				promt = true;
+				prompt = true;
 				
 			}
 
@@ -316,7 +316,7 @@ public class danceMan : MonoBehaviour {
 				if(Chartboost.CBBinding.isImpressionVisible() == true){
 					fadeBlack.GetComponent<MeshRenderer>().materials[0].color = Color.clear;
 					showingAd = false;
-					promt = false;
+					prompt = false;
 					pTimer = 2;
 					
 				}
@@ -327,7 +327,7 @@ public class danceMan : MonoBehaviour {
 
 		// Keeps the dancer bouncing: any frame at or below its start height pushes it up, with a
 		// little extra for the Chick model.
-		if (transform.position.y <= startHieght) {
+		if (transform.position.y <= startHeight) {
 						rigidbody.AddForce (Vector3.up * 170);
 			if(part ==3){
 				rigidbody.AddForce (Vector3.up * 10);
@@ -335,7 +335,7 @@ public class danceMan : MonoBehaviour {
 				}
 //------------------------Accl------------
 
-		Vector2 	lrlForce = new Vector2(Input.acceleration.x*75, 0);
+		Vector2 	tiltForce = new Vector2(Input.acceleration.x*75, 0);
 
 
 		// Tilt only counts past 0.5 either way; the body gets 75 per unit of tilt and each shin
@@ -344,10 +344,10 @@ public class danceMan : MonoBehaviour {
 			if(Input.acceleration.x < .9f || Input.acceleration.x >-.9f){
 				if (started == true) {
 					if(menu ==false){
-						rigidbody.AddForce(lrlForce);
-						lrlForce/=2;
-						ShinL.rigidbody.AddForce(lrlForce);
-						ShinR.rigidbody.AddForce(lrlForce);
+						rigidbody.AddForce(tiltForce);
+						tiltForce/=2;
+						ShinL.rigidbody.AddForce(tiltForce);
+						ShinR.rigidbody.AddForce(tiltForce);
 					
 					}
 				}
