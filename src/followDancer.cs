@@ -12,7 +12,7 @@ public class followDancer : MonoBehaviour {
 	public Texture tDemon;
 	public GameObject pChick;
 	public Texture tChick;
-	Vector3 starttPos;
+	Vector3 playerStartPos;
 	Quaternion startRot;
 	bool ninjaAvailable;
 	bool demonAvailable;
@@ -211,7 +211,7 @@ public class followDancer : MonoBehaviour {
 
 		// The player dancer spawns at the opposite end of the stage from the rival's startPos,
 		// turned 180 degrees to face it.
-		starttPos = new Vector3(-5.5f,-0.8f,-6.4f);
+		playerStartPos = new Vector3(-5.5f,-0.8f,-6.4f);
 		startRot = Quaternion.identity;
 		startRot.eulerAngles = new Vector3(0,-180,0);
 
@@ -242,7 +242,7 @@ public class followDancer : MonoBehaviour {
 			GUI.Label(new Rect(Screen.width*0.1f, Screen.height*0.05f, Screen.width*0.4f, Screen.height*0.4f), "Default"); 
 			if(GUI.Button(new Rect(0, Screen.height*0.1f, Screen.width*0.4f, Screen.height*0.4f), tDefault))
 			{
-				Instantiate(pDefault,starttPos,startRot);
+				Instantiate(pDefault,playerStartPos,startRot);
 				started = true;
 			}
 			if(!ninjaAvailable) GUI.Label(new Rect(Screen.width*0.6f, Screen.height*0.05f, Screen.width*0.4f, Screen.height*0.4f), "Locked - $20,000"); 
@@ -257,13 +257,13 @@ public class followDancer : MonoBehaviour {
 					// this dancer as available.
 					PlayerPrefs.SetInt("Cash",PlayerPrefs.GetInt("Cash")-20000);
 					PlayerPrefs.SetInt("Ninja",1); ninjaAvailable = true;
-					Instantiate(pStickman,starttPos,startRot);
+					Instantiate(pStickman,playerStartPos,startRot);
 					started = true;
 				}
 			}
 			if(ninjaAvailable && GUI.Button(new Rect(Screen.width*0.5f, Screen.height*0.1f, Screen.width*0.4f, Screen.height*0.4f), tStickman))
 			{
-					Instantiate(pStickman,starttPos,startRot);
+					Instantiate(pStickman,playerStartPos,startRot);
 					started = true;
 			}
 
@@ -275,13 +275,13 @@ public class followDancer : MonoBehaviour {
 				{
 					PlayerPrefs.SetInt("Cash",PlayerPrefs.GetInt("Cash")-100000);
 					PlayerPrefs.SetInt("Demon",1); demonAvailable = true;
-					Instantiate(pDemon,starttPos,startRot);
+					Instantiate(pDemon,playerStartPos,startRot);
 					started = true;
 				}
 			}
 			if(demonAvailable && GUI.Button(new Rect(0, Screen.height*0.6f, Screen.width*0.4f, Screen.height*0.4f), tDemon))
 			{
-					Instantiate(pDemon,starttPos,startRot);
+					Instantiate(pDemon,playerStartPos,startRot);
 					started = true;
 			}
 
@@ -293,13 +293,13 @@ public class followDancer : MonoBehaviour {
 				{
 					PlayerPrefs.SetInt("Cash",PlayerPrefs.GetInt("Cash")-125000);
 					PlayerPrefs.SetInt("Chick",1); chickAvailable = true;
-					Instantiate(pChick,starttPos,startRot);
+					Instantiate(pChick,playerStartPos,startRot);
 					started = true;
 				}
 			}
 			if(chickAvailable && GUI.Button(new Rect(Screen.width*0.5f, Screen.height*0.6f, Screen.width*0.4f, Screen.height*0.4f), tChick))
 			{
-					Instantiate(pChick,starttPos,startRot);
+					Instantiate(pChick,playerStartPos,startRot);
 					started = true;
 			}
 		}
