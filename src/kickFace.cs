@@ -29,8 +29,7 @@ public class kickFace : MonoBehaviour {
 	{
 		if(coll.collider.tag == "Other" || coll.collider.tag == "eSpine")
 		{
-			Vector3 theCo = coll.relativeVelocity; 
-			if(theCo.magnitude > 5)
+			if(coll.relativeVelocity.magnitude > 5)
 			{
 				// A rival destroyed by the last switch is looked up again before the hit counts.
 				if(!enemy)
